@@ -63,6 +63,7 @@ public class GameManager : MonoBehaviour {
         player.transform.position = new Vector3(0, -0.5f, 0);
         CameraController.instance.player = player;
         score = 0;
+        UIHandler.instance.setScore(score);
         spawnPosY = 0;
         UIHandler.instance.startGame();
         spawnGolds();
