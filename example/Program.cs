@@ -18,7 +18,7 @@ public class Game
     public SkinManager shop;
     public GameObject revive;
 
-    /// <summary>Loads the scene and runs its first frame.</summary>
+    // Loads the scene and runs its first frame.
     public Game()
     {
         Engine.reset();
@@ -91,7 +91,7 @@ public class Game
         return Engine.prefab(g);
     }
 
-    /// <summary>A gun turned 90 degrees, so that its right axis points up.</summary>
+    // A gun turned 90 degrees, so that its right axis points up.
     static GameObject gunPrefab(string name)
     {
         var g = new GameObject(name);
@@ -111,7 +111,7 @@ public class Game
         for (int i = 1; i < MathF.Round(seconds / Time.deltaTime); i++) Engine.frame();
     }
 
-    /// <summary>Runs one command and at least one frame; returns what the screen shows.</summary>
+    // Runs one command and at least one frame; returns what the screen shows.
     public string run(string line)
     {
         var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -159,7 +159,7 @@ public class Game
         for (string line; (line = Console.ReadLine()) != null;)
         {
             try { Console.WriteLine(game.run(line)); }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException) { Console.WriteLine(commands); }
+            catch (Exception e) when (e is FormatException or IndexOutOfRangeException or ArgumentOutOfRangeException) { Console.WriteLine(commands); }
         }
     }
 }

@@ -29,7 +29,7 @@ public class ADS : MonoBehaviour
 
         Heyzap.HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
         {
-            
+            if (adState == "incentivized_result_complete") onIncentivizedAdSuccess();
             return;
         };
         Heyzap.HZInterstitialAd.AdDisplayListener listener2 = delegate (string adState, string adTag)

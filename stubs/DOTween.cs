@@ -25,7 +25,7 @@ namespace DG.Tweening
         public Tween OnComplete(TweenCallback callback) { onComplete = callback; return this; }
         public Tween Play() => this;
 
-        /// <summary>Runs dt seconds on; returns the time left over once the tween is done, else -1.</summary>
+        // Runs dt seconds on; returns the time left over once the tween is done, else -1.
         internal float advance(float dt)
         {
             while (true)
@@ -37,7 +37,7 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>One loop: sets the value, eased, for the time elapsed.</summary>
+        // One loop: sets the value, eased, for the time elapsed.
         internal virtual float run(float dt)
         {
             elapsed += dt;
@@ -68,7 +68,7 @@ namespace DG.Tweening
 
     public class Sequence : Tween
     {
-        readonly List<Tween> parts = new List<Tween>();
+        readonly List<Tween> parts = new();
         int at;
 
         public Sequence Append(Tween t)
@@ -105,18 +105,18 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        internal static readonly List<Tween> tweens = new List<Tween>();
+        internal static readonly List<Tween> tweens = new();
 
         public static Sequence Sequence() => new Sequence();
 
-        /// <summary>Stops every tween.</summary>
+        // Stops every tween.
         public static void Clear()
         {
             foreach (var t in tweens) t.kill();
             tweens.Clear();
         }
 
-        /// <summary>Called by the engine every frame.</summary>
+        // Called by the engine every frame.
         public static void update(float dt)
         {
             foreach (var t in tweens.ToList())

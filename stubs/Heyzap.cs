@@ -6,7 +6,7 @@ namespace Heyzap
 {
     public static class HeyzapAds
     {
-        /// <summary>Starts the ad service afresh: no rewarded ad is loaded yet.</summary>
+        // Starts the ad service afresh: no rewarded ad is loaded yet.
         public static void Start(string publisherId, int options)
         {
             HZIncentivizedAd.available = false;
@@ -41,7 +41,7 @@ namespace Heyzap
         public static void Fetch() => available = true;
         public static bool IsAvailable() => available;
 
-        /// <summary>Uses up the available ad and tells the listener it was watched to the end.</summary>
+        // Uses up the available ad and tells the listener it was watched to the end.
         public static void Show()
         {
             if (!available) return;

@@ -43,8 +43,8 @@ namespace UnityEngine
     {
         public string name;
 
-        /// <summary>Copies an object with its children and components into the scene; references to
-        /// anything inside the original point at the copies.</summary>
+        // Copies an object with its children and components into the scene; references to
+        // anything inside the original point at the copies.
         public static GameObject Instantiate(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
@@ -81,7 +81,7 @@ namespace UnityEngine
             return n;
         }
 
-        /// <summary>Takes an object and its children out of the scene; twice is harmless.</summary>
+        // Takes an object and its children out of the scene; twice is harmless.
         public static void Destroy(GameObject g)
         {
             foreach (var o in g.tree()) { o.live = false; Engine.objects.Remove(o); }
@@ -93,7 +93,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf { get; internal set; } = true;
         public readonly Transform transform;
-        public readonly List<Component> components = new List<Component>();
+        public readonly List<Component> components = new();
         public bool live = true;
 
         public GameObject(string name)
@@ -142,7 +142,7 @@ namespace UnityEngine
     {
         public Vector3 position, eulerAngles, localScale = Vector3.one;
         public Transform parent;
-        public readonly List<Transform> children = new List<Transform>();
+        public readonly List<Transform> children = new();
 
         public Vector3 right => new Vector3(MathF.Cos(eulerAngles.z * MathF.PI / 180), MathF.Sin(eulerAngles.z * MathF.PI / 180), 0);
 
@@ -176,7 +176,7 @@ namespace UnityEngine
 
     public enum RigidbodyType2D { Dynamic, Kinematic }
 
-    /// <summary>Mass 1; gravity -9.81 on Dynamic bodies; a force acts over one physics step.</summary>
+    // Mass 1; gravity -9.81 on Dynamic bodies; a force acts over one physics step.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -202,7 +202,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A circle.</summary>
+    // A circle.
     public class Collider2D : Component
     {
         public float radius = 0.5f;
@@ -214,7 +214,7 @@ namespace UnityEngine
 
         public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-        /// <summary>An orthographic camera of size 5 on a 1080x1920 screen: 192 pixels a unit.</summary>
+        // An orthographic camera of size 5 on a 1080x1920 screen: 192 pixels a unit.
         public Vector3 WorldToScreenPoint(Vector3 p) =>
             new Vector3((p.x - transform.position.x) * 192 + 540, (p.y - transform.position.y) * 192 + 960, p.z - transform.position.z);
     }
@@ -225,7 +225,7 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
     }
 
-    /// <summary>A blank placeholder for art.</summary>
+    // A blank placeholder for art.
     public class Sprite : Object { }
 
     public static class Time
@@ -247,19 +247,19 @@ namespace UnityEngine
         static bool down, up;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        /// <summary>The host presses or releases the button for the next frame.</summary>
+        // The host presses or releases the button for the next frame.
         public static void press() => down = true;
         public static void release() => up = true;
         internal static void clear() => down = up = false;
     }
 
-    /// <summary>Kept in a file in the working directory, so saved progress comes back on the next start.</summary>
+    // Kept in a file in the working directory, so saved progress comes back on the next start.
     public static class PlayerPrefs
     {
         const string file = "playerprefs.txt";
 
         static Dictionary<string, string> read() =>
-            File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
+            File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1]) : new();
 
         static void write(string key, string value)
         {
@@ -275,15 +275,15 @@ namespace UnityEngine
         public static void DeleteAll() => File.Delete(file);
     }
 
-    /// <summary>The host's controls: the scene's objects and its frames.</summary>
+    // The host's controls: the scene's objects and its frames.
     public static class Engine
     {
-        public static readonly List<GameObject> objects = new List<GameObject>();
+        public static readonly List<GameObject> objects = new();
         internal static readonly List<(MonoBehaviour behaviour, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         public static int frames;
 
-        /// <summary>Empties the scene and starts time again.</summary>
+        // Empties the scene and starts time again.
         public static void reset()
         {
             objects.Clear();
@@ -294,14 +294,14 @@ namespace UnityEngine
             DG.Tweening.DOTween.Clear();
         }
 
-        /// <summary>A prefab is an object kept out of the scene; Instantiate puts copies of it in.</summary>
+        // A prefab is an object kept out of the scene; Instantiate puts copies of it in.
         public static GameObject prefab(GameObject g)
         {
             Object.Destroy(g);
             return g;
         }
 
-        /// <summary>One frame of 0.02 s.</summary>
+        // One frame of 0.02 s.
         public static void frame()
         {
             each("Start");

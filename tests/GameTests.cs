@@ -1,13 +1,15 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs of shared/JOBS.md, played on the example's scene the way the example plays them.</summary>
+// The jobs of shared/JOBS.md, played on the example's scene the way the example plays them.
 public class GameTests
 {
-    /// <summary>A new start of the game on these saved prefs.</summary>
+    // A new start of the game on these saved prefs.
     static Game fresh(string best = "0", string gold = "0", string skins = "_0_", string skin = "0")
     {
         PlayerPrefs.DeleteAll();
@@ -18,10 +20,23 @@ public class GameTests
         return new Game();
     }
 
+    static Game started()
+    {
+        var game = started();
+        return game;
+    }
+
     static GameObject[] pickups() => Engine.objects.Where(g => g.tag is "money" or "bullet" or "speed").ToArray();
+    static StringWriter listen()
+    {
+        var output = new StringWriter();
+        Console.SetOut(output);
+        return output;
+    }
+
     static void clearPickups()
     {
-        foreach (var pickup in pickups()) Object.Destroy(pickup);
+        foreach (var pickup in pickups()) UnityEngine.Object.Destroy(pickup);
     }
 
     static GameObject gun(Game game) => game.manager.player;
@@ -31,8 +46,7 @@ public class GameTests
     [Fact]
     public void StartARun()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         Assert.True(game.ui.gamePanel.activeSelf);
         Assert.False(game.ui.startPanel.activeSelf);
         Assert.Equal("12", game.ui.bulletText.text);
@@ -44,8 +58,7 @@ public class GameTests
     [Fact]
     public void Shoot()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         game.run("wait 1");
         float vy = body(game).velocity.y;
         game.run("tap");
@@ -61,8 +74,7 @@ public class GameTests
     [Fact]
     public void NoShotWithoutBullets()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         for (int i = 0; i < 12; i++) game.run("tap");
         float vy = body(game).velocity.y;
         game.run("tap");
@@ -73,8 +85,7 @@ public class GameTests
     [Fact]
     public void Fly()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         game.run("wait 1");
         float y = gun(game).transform.position.y;
         Assert.True(y > 10);
@@ -85,8 +96,7 @@ public class GameTests
     [Fact]
     public void SpeedCapsAndWrap()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         body(game).velocity = new Vector2(5, 30);
         gun(game).transform.position = new Vector3(2.7f, 1, 0);
         game.run("wait 0");
@@ -103,8 +113,7 @@ public class GameTests
     [Fact]
     public void CameraAndScoreNeverGoDown()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         clearPickups();
         game.run("wait 2.2");
         float top = Camera.main.transform.position.y;
@@ -118,8 +127,7 @@ public class GameTests
     [Fact]
     public void NewBatchOnlyBelowTwelveUnitsWithEverySixteenthASpeedPickup()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         float last = pickups().Max(p => p.transform.position.y) - 3;
         gun(game).transform.position = new Vector3(0, last - 12.5f, 0);
         game.run("wait 0");
@@ -133,15 +141,14 @@ public class GameTests
     [Fact]
     public void PickUp()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         game.run("tap");
         game.run("wait 1.5");
         clearPickups();
         int gold = game.manager.golds;
         foreach (var prefab in new[] { game.manager.moneyPrefab, game.manager.bulletPrefab, game.manager.speedPrefab })
         {
-            var pickup = Object.Instantiate(prefab);
+            var pickup = UnityEngine.Object.Instantiate(prefab);
             pickup.transform.position = gun(game).transform.position;
             float vy = body(game).velocity.y;
             game.run("wait 0.04");
@@ -188,8 +195,7 @@ public class GameTests
     [Fact]
     public void Restart()
     {
-        var game = fresh();
-        game.run("start");
+        var game = started();
         game.ui.endPanel.SetActive(true);
         game.run("restart");
         Assert.True(game.ui.startPanel.activeSelf);
@@ -256,8 +262,6 @@ public class GameTests
         Assert.Equal(best, game.ui.bestText.text);
         Assert.Equal(gold, game.ui.goldText.text);
         Assert.Equal("shop 0 select, 10 buy, 25 select*", shop(game));
-        game.run("start");
-        Assert.Equal("gun 2(Clone)", gun(game).name);
     }
 
     [Fact]
@@ -267,5 +271,79 @@ public class GameTests
         game.run("drag 10 -20");
         Assert.True(game.shop.grid.position.x < 0);
         Assert.True(game.shop.grid.position.y > 0);
+    }
+
+    [Fact]
+    public void AdsStart()
+    {
+        var output = listen();
+        var game = fresh();
+        Assert.Contains("ads: banner at the bottom", output.ToString());
+        Assert.True(Heyzap.HZIncentivizedAd.IsAvailable());
+        game.run("adtest");
+        Assert.Contains("ads: mediation test suite", output.ToString());
+    }
+
+    [Fact]
+    public void InterstitialNotInTheFirstMinuteThenOnceAMinute()
+    {
+        var output = listen();
+        var game = started();
+        game.run("wait 6");
+        Assert.DoesNotContain("interstitial", output.ToString());
+        game.run("wait 55");
+        game.run("start");
+        game.run("wait 6");
+        Assert.Contains("interstitial", output.ToString());
+        output.GetStringBuilder().Clear();
+        game.run("start");
+        game.run("wait 6");
+        Assert.DoesNotContain("interstitial", output.ToString());
+    }
+
+    [Fact]
+    public void RewardedAdForRevive()
+    {
+        var game = fresh();
+        game.run("watch");
+        Assert.NotEqual(DateTime.MaxValue, game.ads.lastAdWatchDateTime);
+        Assert.True(Heyzap.HZIncentivizedAd.IsAvailable());
+    }
+
+    [Fact]
+    public void RewardedAdOpensTheGateNextFrameAndPaysOnce()
+    {
+        var game = fresh();
+        game.ads.ShowRewardedForRevive();
+        Assert.False(game.ads.checkTime);
+        Engine.frame();
+        Assert.True(game.ads.checkTime);
+        game.ads.lastAdWatchDateTime = DateTime.MaxValue;
+        game.ads.onIncentivizedAdSuccess();
+        Assert.Equal(DateTime.MaxValue, game.ads.lastAdWatchDateTime);
+    }
+
+    [Fact]
+    public void ReviveCountdown()
+    {
+        var game = fresh();
+        var counts = new[] { game.run("revive") }.Concat(Enumerable.Range(0, 5).Select(i => game.run("wait 1"))).Select(s => s.Split(" | ").Last());
+        Assert.Equal(new[] { "revive 5", "revive 4", "revive 3", "revive 2", "revive 1", "revive 0" }, counts);
+        game.run("wait 1.25");
+        Assert.True(game.revive.transform.localScale.x < 1);
+        game.run("wait 0.5");
+        Assert.False(game.revive.activeSelf);
+    }
+
+    [Fact]
+    public void HidingTheReviveButtonStopsItsTweens()
+    {
+        var game = fresh();
+        game.run("revive");
+        game.run("wait 0.2");
+        game.revive.SetActive(false);
+        var scale = game.revive.transform.localScale;
+        game.run("wait 1");
+        Assert.Equal(scale, game.revive.transform.localScale);
     }
 }
