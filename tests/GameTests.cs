@@ -22,7 +22,8 @@ public class GameTests
 
     static Game started()
     {
-        var game = started();
+        var game = fresh();
+        game.run("start");
         return game;
     }
 
