@@ -76,6 +76,7 @@ public class GameTests
     public void NoShotWithoutBullets()
     {
         var game = started();
+        clearPickups();
         for (int i = 0; i < 12; i++) game.run("tap");
         float vy = body(game).velocity.y;
         game.run("tap");
@@ -130,6 +131,7 @@ public class GameTests
     {
         var game = started();
         float last = pickups().Max(p => p.transform.position.y) - 3;
+        body(game).velocity = Vector2.zero;
         gun(game).transform.position = new Vector3(0, last - 12.5f, 0);
         game.run("wait 0");
         Assert.Equal(30, pickups().Length);
@@ -166,9 +168,8 @@ public class GameTests
         var game = fresh(gold: "3");
         game.run("start");
         var played = gun(game);
-        game.run("wait 3");
         game.manager.increaseGold();
-        game.run("wait 3");
+        game.run("wait 6");
         Assert.True(game.ui.startPanel.activeSelf);
         Assert.False(game.ui.gamePanel.activeSelf);
         Assert.False(played.live);
