@@ -124,11 +124,12 @@ public class Game
             case "buy": item(int.Parse(w[1])).BuySkin(); break;
             case "select": item(int.Parse(w[1])).SelectSkin(); break;
             case "drag":
+                var step = new Vector3(float.Parse(w[1]) / 5, float.Parse(w[2]) / 5);
                 Input.press();
                 for (int i = 0; i < 5; i++)
                 {
                     Engine.frame();
-                    Input.mousePosition += new Vector3(float.Parse(w[1]) / 5, float.Parse(w[2]) / 5);
+                    Input.mousePosition += step;
                 }
                 Input.release();
                 break;
