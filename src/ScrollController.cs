@@ -20,9 +20,7 @@ public class ScrollController : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             holding = true;
-            // Input.mousePosition is already in screen space; this result is used only as a
-            // difference from the press point.
-            presspos = Camera.main.WorldToScreenPoint(Input.mousePosition);
+            presspos = Input.mousePosition;
         }
         if (Input.GetMouseButtonUp(0))
         {
@@ -30,7 +28,7 @@ public class ScrollController : MonoBehaviour
         }
         if (holding)
         {
-            newpos = Camera.main.WorldToScreenPoint(Input.mousePosition);
+            newpos = Input.mousePosition;
 
             Vector3 temppos = presspos - newpos ;
             temppos.z = 0;

@@ -213,10 +213,6 @@ namespace UnityEngine
         public Color backgroundColor;
 
         public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-
-        // An orthographic camera of size 5 on a 1080x1920 screen: 192 pixels a unit.
-        public Vector3 WorldToScreenPoint(Vector3 p) =>
-            new Vector3((p.x - transform.position.x) * 192 + 540, (p.y - transform.position.y) * 192 + 960, p.z - transform.position.z);
     }
 
     public class ParticleSystem : Component

@@ -271,8 +271,8 @@ public class GameTests
     {
         var game = fresh();
         game.run("drag 10 -20");
-        Assert.True(game.shop.grid.position.x < 0);
-        Assert.True(game.shop.grid.position.y > 0);
+        Assert.Equal(-0.4f, game.shop.grid.position.x, 3);
+        Assert.Equal(0.8f, game.shop.grid.position.y, 3);
     }
 
     [Fact]
