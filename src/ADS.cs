@@ -124,7 +124,7 @@ public class ADS : MonoBehaviour
 
     public void ShowRewardedForRevive()
     {
-        
+        if (isIncentivizedAvailable() == false) return;
         adSuccess = () =>
         {
             lastAdWatchDateTime = DateTime.Now;
