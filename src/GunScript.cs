@@ -19,7 +19,7 @@ public class GunScript : MonoBehaviour
     void Start()
     {
         instance = this;
-        rb = GetComponent<Rigidbody2D>(); ;
+        rb = GetComponent<Rigidbody2D>();
         initialPos = transform.position;
 
         ps = particle.GetComponent<ParticleSystem>();
