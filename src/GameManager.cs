@@ -87,8 +87,7 @@ public class GameManager : MonoBehaviour {
             }
             // Each item sits 1 to 5 units above the previous one. For example, gaps of 2 and 3.5
             // put items at y 5 and 8.5, so one batch spans roughly 30 to 150 units.
-            float randN = Random.Range(1f, 5f);
-            spawnPosY += randN;
+            spawnPosY += Random.Range(1f, 5f);
             spawned.transform.position = new Vector3(Random.Range(-2f,2f), 3f + spawnPosY, 0);
             spawneds.Add(spawned);
         }
