@@ -6,7 +6,7 @@ public class ADS : MonoBehaviour
 	[HideInInspector]
 	public static ADS instance;
 
-    int rDelForR = 0;
+    int delayAfterRewarded = 0;
 
     [HideInInspector]
     public bool showAds = true;
@@ -15,17 +15,17 @@ public class ADS : MonoBehaviour
 		instance = this;
 	}
 
-    int begdly = 60;
+    int startDelay = 60;
 
-    int dForNext = 60;
+    int delayForNext = 60;
 
     public bool checkTime = false;
 
 	void Start()
 	{
         Heyzap.HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 0);        
-        // The first interstitial can appear only begdly, 60 seconds, after startup.
-        checkT(begdly);
+        // The first interstitial can appear only startDelay, 60 seconds, after startup.
+        checkT(startDelay);
 
         Heyzap.HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
         {
@@ -74,11 +74,11 @@ public class ADS : MonoBehaviour
     public void showAd()
     {
         // Shows at most one interstitial per window. Each showing closes the gate again for
-        // dForNext, 60 seconds.
+        // delayForNext, 60 seconds.
         if (checkTime == true)
         {
             Heyzap.HZInterstitialAd.Show();
-            checkT(dForNext);
+            checkT(delayForNext);
         }        
     }
 
@@ -105,9 +105,9 @@ public class ADS : MonoBehaviour
 
     public void onIncentivizedAdSuccess()
     {
-        // rDelForR is 0, so a completed rewarded ad reopens the interstitial gate on the next
-        // frame.
-        checkT(rDelForR);
+        // delayAfterRewarded is 0, so a completed rewarded ad reopens the interstitial gate on
+        // the next frame.
+        checkT(delayAfterRewarded);
 
         if (adSuccess != null)
         {
