@@ -14,20 +14,20 @@ public class ReviveButtonScript : MonoBehaviour
         int time = 5;
         text.GetComponent<TextMeshProUGUI>().SetText(time.ToString());
         transform.localScale = new Vector3(1.5f, 1.5f, 1);
-        var p = DOTween.Sequence();
+        var pulse = DOTween.Sequence();
 
-        p.Append(transform.DOScale(1.3f, 0.5f).SetEase(Ease.InOutSine));
-        p.Append(transform.DOScale(1.5f, 0.5f).SetEase(Ease.InOutSine));
-        p.AppendCallback(() =>
+        pulse.Append(transform.DOScale(1.3f, 0.5f).SetEase(Ease.InOutSine));
+        pulse.Append(transform.DOScale(1.5f, 0.5f).SetEase(Ease.InOutSine));
+        pulse.AppendCallback(() =>
         {
             // Six loops but only five decrements are needed, so the guard holds the last tick at
             // 0.
             if (time > 0) time--;
             text.GetComponent<TextMeshProUGUI>().SetText(time.ToString());
         });
-        p.SetLoops(6);
+        pulse.SetLoops(6);
         var sequence=DOTween.Sequence();
-        sequence.Append(p);
+        sequence.Append(pulse);
         sequence.Append(transform.DOScale(0, 0.5f));
         sequence.AppendCallback(() => {
             gameObject.SetActive(false);
